@@ -18,13 +18,18 @@ namespace InstallTemplates
 		private string vs2003Dir;
 		private string drRootDir;
 
-		private static string defPathVS2005;
-		private static string defPathVS2008;
-		private static string defPathVS2010;
-		private static string defPathVS2012;
-		private static string defPathVS2013;
-		private static string defPathVS2015;
+		internal static string defPathVS2005;
+		internal static string defPathVS2008;
+		internal static string defPathVS2010;
+		internal static string defPathVS2012;
+		internal static string defPathVS2013;
+		internal static string defPathVS2015;
 		private static string defPathProgramFiles;
+
+		// The AssemblyFolders keys that RegisterAssemblyFolders writes and
+		// UnInstaller.DeleteAssemblyFolders removes.
+		internal const string strSubKeyFormat = @"SOFTWARE\Microsoft\.NETFramework\AssemblyFolders\DataReports.NETv6.4_s{0}_Framework_{1}";
+		internal static readonly string[] versions = { "2.0", "1.1", "3.5", "4.0", "4.5" };
 
 		internal void InstallWiz(bool calledByInstaller)
 		{
@@ -35,7 +40,7 @@ namespace InstallTemplates
 			try
 			{
 				//Install VS2003
-				drRootDir = Application.StartupPath.Split(new string[] { "\\Installer" }, StringSplitOptions.None)[0];
+				drRootDir = GetRootDir();
 				// Must be set before the 2003 steps, because Install(string,...) reads its
 				// embedded resources through this field.
 				assembly = Assembly.GetExecutingAssembly();
@@ -45,6 +50,8 @@ namespace InstallTemplates
 				Installvb2003Wiz(vs2003Dir);
 
 				InstallWiz_2005_2008_2010();
+
+				RegisterAssemblyFolders();
 			
 				// Runs last and relies on drRootDir set above.
 				InstallGAC();
@@ -55,6 +62,15 @@ namespace InstallTemplates
 		}
 
 		/// <summary>
+		/// The root that install and uninstall work from: the startup path cut before the first
+		/// "\Installer".
+		/// </summary>
+		internal static string GetRootDir()
+		{
+			return Application.StartupPath.Split(new string[] { "\\Installer" }, StringSplitOptions.None)[0];
+		}
+
+		/// <summary>
 		/// Copies the bin tree to a folder on the Program Files drive root, then writes one
 		/// AssemblyFolders key per framework version. Entry i gets key suffix
 		/// s{i+1}_Framework_{version}, so "2.0" is s1 and "4.5" is s5, and its default value points
@@ -62,30 +78,20 @@ namespace InstallTemplates
 		/// </summary>
 		private void RegisterAssemblyFolders()
 		{
-			const string strSubKeyFormat = @"SOFTWARE\Microsoft\.NETFramework\AssemblyFolders\DataReports.NETv6.4_s{0}_Framework_{1}";
-			const string strSubWizSFX = "DataReports.NET";
 			const string path_sfx = "\\bin\\DOTNET_Framework_";
 			string path;
 			string subKey;
 			string pathVersion;
-			string[] versions = { "2.0", "1.1", "3.5", "4.0", "4.5" };
 			// Without a bin folder under the root, nothing is copied or registered.
 			if (drRootDir == null || !Directory.Exists(drRootDir + @"\bin"))
 			{
 				return;
 			}
-			int x = drRootDir.IndexOf(strSubWizSFX);
-			// A match at index 0 is rejected as well, so the suffix must follow at least one
-			// character of the root path.
-			if (x <= 0)
+			path = GetAssemblyFolder(drRootDir);
+			if (path == null)
 			{
 				return;
 			}
-			string strWizSubFolder = drRootDir.Substring(x).TrimEnd();
-			// GetDirectoryRoot turns the Program Files path into its drive root, such as "C:\", so
-			// the folder below sits directly on that drive.
-			path = Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
-			path += @"solroRio Ltd.NET\" + strWizSubFolder;
 			if (Directory.Exists(path))
 			{
 				// An earlier copy is removed through UnInstaller before copying again.
@@ -127,6 +133,28 @@ namespace InstallTemplates
 					((IDisposable)localMachine).Dispose();
 				}
 			}
+		}
+
+		/// <summary>
+		/// The folder on the Program Files drive root that the root's bin tree is copied to, or
+		/// null when the root holds no "DataReports.NET".
+		/// </summary>
+		internal static string GetAssemblyFolder(string drRootDir)
+		{
+			const string strSubWizSFX = "DataReports.NET";
+			int x = drRootDir.IndexOf(strSubWizSFX);
+			// A match at index 0 is rejected as well, so the suffix must follow at least one
+			// character of the root path.
+			if (x <= 0)
+			{
+				return null;
+			}
+			string strWizSubFolder = drRootDir.Substring(x).TrimEnd();
+			// GetDirectoryRoot turns the Program Files path into its drive root, such as "C:\", so
+			// the folder below sits directly on that drive.
+			string path = Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
+			path += @"solroRio Ltd.NET\" + strWizSubFolder;
+			return path;
 		}
 
 		public static void Copy(string sourceDirectory, string targetDirectory)
@@ -367,7 +395,7 @@ namespace InstallTemplates
 		/// Returns VS 2003 path
 		/// </summary>
 		/// <returns>VS 2003 path</returns>
-		private static string vs2003GetPath()
+		internal static string vs2003GetPath()
 		{
 			// InstallDir normally points at Common7\IDE, so going up two parents gives the install
 			// root: "C:\VS\Common7\IDE\" becomes "C:\VS".
@@ -455,7 +483,7 @@ namespace InstallTemplates
 		/// The static default paths must be filled first, because GetInstallDir reads
 		/// defPathProgramFiles.
 		/// </summary>
-		private void InstallWiz_2005_2008_2010()
+		internal static void SetDefaultPaths()
 		{
 			defPathVS2005 = GetDefVSIDEPath("VS80COMNTOOLS");
 			defPathVS2008 = GetDefVSIDEPath("VS90COMNTOOLS");
@@ -464,6 +492,11 @@ namespace InstallTemplates
 			defPathVS2013 = GetDefVSIDEPath("VS120COMNTOOLS");
 			defPathVS2015 = GetDefVSIDEPath("VS140COMNTOOLS");
 			defPathProgramFiles = ProgramFilesx86();
+		}
+
+		private void InstallWiz_2005_2008_2010()
+		{
+			SetDefaultPaths();
 			//
 			// lets get the templates					
 			byte[] dr_cs_resData = GetResource("InstallTemplates.vs2005.csDataReports.zip");
@@ -707,7 +740,7 @@ namespace InstallTemplates
 		/// to use the templates without problems.  A good way to do this is in the maintenance
 		/// code when the app is first run with new version installed.
 		/// </summary>
-		private void InstallTemplates(string fileName)
+		internal static void InstallTemplates(string fileName)
 		{
 			// A missing executable is skipped silently. "/installvstemplates" has the IDE rebuild
 			// its template cache. The process is not awaited, so the rebuild may finish after
@@ -780,7 +813,7 @@ namespace InstallTemplates
 		/// back to ...\Microsoft Visual Studio 9.0\Common7\IDE. Any unlisted version gets the "8"
 		/// folder name.
 		/// </summary>
-		private static string GetInstallDir(string vsProduct, string vsVersion, string defVSIDEPath)
+		internal static string GetInstallDir(string vsProduct, string vsVersion, string defVSIDEPath)
 		{
 			string str = GetVSIDEPath(vsProduct,vsVersion,false);
 			if (str == null || str.Length == 0)

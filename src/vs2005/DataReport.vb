@@ -1,0 +1,7 @@
+' A data report.
+Public Class $safeitemname$
+
+	Public Sub New()
+	End Sub
+
+End Class
