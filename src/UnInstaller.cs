@@ -10,8 +10,6 @@ namespace InstallTemplates
 	/// </summary>
 	internal class UnInstaller
 	{
-		private string drRootDir;
-
 		// Each template as InstallWiz_2005_2008_2010 writes it: its folder under ItemTemplates and
 		// the zip's name. The first two are all that the Windows Desktop Express edition gets.
 		private static readonly string[][] templates =
@@ -31,7 +29,6 @@ namespace InstallTemplates
 			// Best effort as InstallWiz is: an exception from any step ends the remaining steps.
 			try
 			{
-				drRootDir = Installer.GetRootDir();
 				string vs2003Dir = Installer.vs2003GetPath();
 				DeleteDirectory(vs2003Dir + @"\VC#\VC#Wizards\CSharpAddDataReportsWiz");
 				DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\CSharpAddDataReportsWiz.vsz");
@@ -66,7 +63,7 @@ namespace InstallTemplates
 					}
 				}
 
-				DeleteAssemblyFolders(drRootDir);
+				DeleteAssemblyFolders(Installer.GetRootDir());
 			}
 			catch
 			{
