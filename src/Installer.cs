@@ -780,8 +780,7 @@ namespace InstallTemplates
 			// make sure directory exists
 			if (Directory.Exists(dir) == true && resData != null)
 			{
-				string dir2 = dir + @"\Reporting";
-				dir = Directory.Exists(dir2) ? dir2 : dir;
+				dir = TemplateDir(dir);
 				directoryExistsOrCreated = true;
 			}
 			if (directoryExistsOrCreated==true)
@@ -805,6 +804,16 @@ namespace InstallTemplates
 					MessageBox.Show(ex.Message);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The folder that a template goes into: the "Reporting" subfolder when it exists.
+		/// UnInstaller deletes from the same folder.
+		/// </summary>
+		internal static string TemplateDir(string dir)
+		{
+			string dir2 = dir + @"\Reporting";
+			return Directory.Exists(dir2) ? dir2 : dir;
 		}
 
 		/// <summary>

@@ -82,10 +82,7 @@ namespace InstallTemplates
 				{
 					foreach (string[] template in editionTemplates)
 					{
-						string dir = path + edition + @"\ItemTemplates" + template[0];
-						string dir2 = dir + @"\Reporting";
-						dir = Directory.Exists(dir2) ? dir2 : dir;
-						DeleteFile(dir + template[1]);
+						DeleteFile(Installer.TemplateDir(path + edition + @"\ItemTemplates" + template[0]) + template[1]);
 					}
 					Installer.InstallTemplates(path + exe);
 				}
