@@ -33,8 +33,8 @@ namespace InstallTemplates
 
 		internal void InstallWiz(bool calledByInstaller)
 		{
-			// Each step is best effort: an exception from any step ends the remaining steps
-			// silently, so a failure in the 2003 step skips the later IDE and GAC steps. drRootDir
+			// An exception from any step ends the remaining steps and goes on to frmInstaller,
+			// so a failure in the 2003 step skips the later IDE and GAC steps. drRootDir
 			// is the startup path cut before the first "\Installer", so C:\X\Installer\Setup gives
 			// C:\X; without that text the whole path is kept.
 			try
@@ -58,6 +58,7 @@ namespace InstallTemplates
 			}
 			catch
 			{
+				throw;
 			}
 		}
 
@@ -292,6 +293,7 @@ namespace InstallTemplates
 						if (key != null)
 						{
 							object value = key.GetValue(name);
+							key.Close();
 							// A DWORD comes back as a boxed int, which equals the boxed 1; the
 							// same digit stored as a string does not match.
 							if (value != null && value.Equals(data))
@@ -409,6 +411,7 @@ namespace InstallTemplates
 					if (key2 != null)
 					{
 						str = key2.GetValue("InstallDir") as string;
+						key2.Close();
 						if ((str != null) && (str != string.Empty))
 						{
 							str = str.Trim();
@@ -905,6 +908,7 @@ namespace InstallTemplates
 					if (key2 != null)
 					{
 						str = key2.GetValue("InstallDir") as string;
+						key2.Close();
 						if ((str != null) && (str.Length > 0))
 						{
 							str = str.Trim();
@@ -924,8 +928,8 @@ namespace InstallTemplates
 		// Installs wizard files
 		private void Install(string res,string dir,string file,bool flag)
 		{		
-			// With flag true a missing folder is created; otherwise nothing is written. Any
-			// failure here is swallowed.
+			// With flag true a missing folder is created; otherwise nothing is written. A failure
+			// to read the resource or to write the file is swallowed.
 			bool directoryExistsOrCreated = false;
 			// make sure directory exists
 			if (Directory.Exists(dir) == true)
@@ -946,12 +950,12 @@ namespace InstallTemplates
 				{
 					// find the resource
 					Stream stream = assembly.GetManifestResourceStream(res);
-					// open the file
-					FileStream fileStream = new FileStream(dir + file,FileMode.CreateNew);
 					// allocate space for the buffer
 					byte[] buffer = new byte[stream.Length];
 					// read the resource data
 					stream.Read(buffer, 0, (int)stream.Length);
+					// open the file
+					FileStream fileStream = new FileStream(dir + file,FileMode.CreateNew);
 					// write the resource data
 					fileStream.Write(buffer, 0, buffer.Length);
 					fileStream.Flush();

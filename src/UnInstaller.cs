@@ -26,7 +26,8 @@ namespace InstallTemplates
 
 		internal void UnInstall(bool calledByInstaller)
 		{
-			// Best effort as InstallWiz is: an exception from any step ends the remaining steps.
+			// As in InstallWiz, an exception from any step ends the remaining steps and goes on to
+			// frmInstaller.
 			try
 			{
 				string vs2003Dir = Installer.vs2003GetPath();
@@ -67,6 +68,7 @@ namespace InstallTemplates
 			}
 			catch
 			{
+				throw;
 			}
 		}
 

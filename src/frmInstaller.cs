@@ -28,7 +28,7 @@ namespace InstallTemplates
 
 		/// <summary>
 		/// Runs on a worker thread. The finally sets installed even after a failure, so the form
-		/// always closes.
+		/// always closes; a failure sets the exit code to 1 so that the setup that started it learns.
 		/// </summary>
 		private void Install()
 		{
@@ -48,6 +48,7 @@ namespace InstallTemplates
 			}
 			catch
 			{
+				Environment.ExitCode = 1;
 			}
 			finally
 			{

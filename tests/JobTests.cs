@@ -60,7 +60,7 @@ namespace InstallTemplates.Tests
 			Directory.CreateDirectory(vs2003 + "/Vb7/VBWizards");
 			Directory.CreateDirectory(vs2003 + "/Vb7/VBProjectItems/Web Project Items");
 
-			Run();
+			Assert.Equal(0, Run());
 
 			foreach (string[] file in vs2003Files)
 			{
@@ -69,6 +69,11 @@ namespace InstallTemplates.Tests
 			// An item file is written only where its folder is there.
 			Assert.False(Directory.Exists(vs2003 + "/VC#/CSharpProjectItems/WebProjectItems"));
 			Assert.False(Directory.Exists(vs2003 + "/Vb7/VBProjectItems/Local Project Items"));
+
+			// A file where the wizard's folder goes fails the install, and the exit code tells.
+			Directory.Delete(vs2003 + "/VC#/VC#Wizards/CSharpAddDataReportsWiz", true);
+			Lay(vs2003 + "/VC#/VC#Wizards/CSharpAddDataReportsWiz");
+			Assert.Equal(1, Run());
 		}
 
 		[Fact]
@@ -151,9 +156,10 @@ namespace InstallTemplates.Tests
 		}
 
 		/// <summary>
-		/// Starts the program under Mono and waits for its window to close by itself.
+		/// Starts the program under Mono, waits for its window to close by itself and returns its
+		/// exit code.
 		/// </summary>
-		private void Run(params string[] args)
+		private int Run(params string[] args)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + dir + "/app/InstallTemplates.exe\" " + string.Join(" ", args));
 			info.UseShellExecute = false;
@@ -167,6 +173,7 @@ namespace InstallTemplates.Tests
 			using (Process process = Process.Start(info))
 			{
 				Assert.True(process.WaitForExit(60000), "the window did not close by itself");
+				return process.ExitCode;
 			}
 		}
 
