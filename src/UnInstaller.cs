@@ -26,50 +26,43 @@ namespace InstallTemplates
 
 		internal void UnInstall(bool calledByInstaller)
 		{
-			// As in InstallWiz, an exception from any step ends the remaining steps and goes on to
-			// frmInstaller.
-			try
-			{
-				string vs2003Dir = Installer.vs2003GetPath();
-				DeleteDirectory(vs2003Dir + @"\VC#\VC#Wizards\CSharpAddDataReportsWiz");
-				DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\CSharpAddDataReportsWiz.vsz");
-				DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\LocalProjectItems\DataReports.vsdir");
-				DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\WebProjectItems\DataReports.vsdir");
-				DeleteDirectory(vs2003Dir + @"\Vb7\VBWizards\DataReports");
-				DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\DataReports.vsz");
-				DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\Local Project Items\DataReports.vsdir");
-				DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\Web Project Items\DataReports.vsdir");
+			// As in InstallWiz, an exception from any step is not caught here: it ends the remaining
+			// steps and goes on to frmInstaller.
+			string vs2003Dir = Installer.vs2003GetPath();
+			DeleteDirectory(vs2003Dir + @"\VC#\VC#Wizards\CSharpAddDataReportsWiz");
+			DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\CSharpAddDataReportsWiz.vsz");
+			DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\LocalProjectItems\DataReports.vsdir");
+			DeleteFile(vs2003Dir + @"\VC#\CSharpProjectItems\WebProjectItems\DataReports.vsdir");
+			DeleteDirectory(vs2003Dir + @"\Vb7\VBWizards\DataReports");
+			DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\DataReports.vsz");
+			DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\Local Project Items\DataReports.vsdir");
+			DeleteFile(vs2003Dir + @"\Vb7\VBProjectItems\Web Project Items\DataReports.vsdir");
 
-				Installer.SetDefaultPaths();
-				string[] vsVersions = { "8.0", "9.0", "10.0", "11.0", "12.0", "14.0" };
-				string[] defPaths = { Installer.defPathVS2005, Installer.defPathVS2008, Installer.defPathVS2010,
-					Installer.defPathVS2012, Installer.defPathVS2013, Installer.defPathVS2015 };
-				for (int i = 0; i < vsVersions.Length; i++)
+			Installer.SetDefaultPaths();
+			string[] vsVersions = { "8.0", "9.0", "10.0", "11.0", "12.0", "14.0" };
+			string[] defPaths = { Installer.defPathVS2005, Installer.defPathVS2008, Installer.defPathVS2010,
+				Installer.defPathVS2012, Installer.defPathVS2013, Installer.defPathVS2015 };
+			for (int i = 0; i < vsVersions.Length; i++)
+			{
+				string path = Installer.GetInstallDir("VisualStudio", vsVersions[i], defPaths[i]);
+				UnInstall(path, "", templates, @"\devenv.exe");
+				// The Express editions of 2005 to 2010 have IDE folders of their own; those of
+				// 2012 and later sit under the Visual Studio folder.
+				if (i < 3)
 				{
-					string path = Installer.GetInstallDir("VisualStudio", vsVersions[i], defPaths[i]);
-					UnInstall(path, "", templates, @"\devenv.exe");
-					// The Express editions of 2005 to 2010 have IDE folders of their own; those of
-					// 2012 and later sit under the Visual Studio folder.
-					if (i < 3)
-					{
-						UnInstall(Installer.GetInstallDir("VCSExpress", vsVersions[i], defPaths[i]), @"\VCSExpress", csExpressTemplates, @"\VCSExpress.exe");
-						UnInstall(Installer.GetInstallDir("VBExpress", vsVersions[i], defPaths[i]), @"\VBExpress", vbExpressTemplates, @"\VBExpress.exe");
-						UnInstall(Installer.GetInstallDir("VWDExpress", vsVersions[i], defPaths[i]), @"\VWDExpress", templates, @"\VWDExpress.exe");
-					}
-					else
-					{
-						UnInstall(path, @"\WDExpress", templates, @"\WDExpress.exe");
-						UnInstall(path, @"\VWDExpress", templates, @"\VWDExpress.exe");
-						UnInstall(path, @"\VSWinExpress", winTemplates, @"\VSWinExpress.exe");
-					}
+					UnInstall(Installer.GetInstallDir("VCSExpress", vsVersions[i], defPaths[i]), @"\VCSExpress", csExpressTemplates, @"\VCSExpress.exe");
+					UnInstall(Installer.GetInstallDir("VBExpress", vsVersions[i], defPaths[i]), @"\VBExpress", vbExpressTemplates, @"\VBExpress.exe");
+					UnInstall(Installer.GetInstallDir("VWDExpress", vsVersions[i], defPaths[i]), @"\VWDExpress", templates, @"\VWDExpress.exe");
 				}
+				else
+				{
+					UnInstall(path, @"\WDExpress", templates, @"\WDExpress.exe");
+					UnInstall(path, @"\VWDExpress", templates, @"\VWDExpress.exe");
+					UnInstall(path, @"\VSWinExpress", winTemplates, @"\VSWinExpress.exe");
+				}
+			}
 
-				DeleteAssemblyFolders(Installer.GetRootDir());
-			}
-			catch
-			{
-				throw;
-			}
+			DeleteAssemblyFolders(Installer.GetRootDir());
 		}
 
 		/// <summary>
