@@ -122,7 +122,7 @@ namespace InstallTemplates
 					{
 						if (key != null)
 						{
-							((IDisposable)key).Dispose();
+							key.Dispose();
 						}
 					}
 				}
@@ -131,7 +131,7 @@ namespace InstallTemplates
 			{
 				if (localMachine != null)
 				{
-					((IDisposable)localMachine).Dispose();
+					localMachine.Dispose();
 				}
 			}
 		}
