@@ -401,30 +401,30 @@ namespace InstallTemplates
 		{
 			// InstallDir normally points at Common7\IDE, so going up two parents gives the install
 			// root: "C:\VS\Common7\IDE\" becomes "C:\VS".
-			bool flag = true;
-			string str = null;
+			bool useDefault = true;
+			string path = null;
 			try
 			{
 				using (RegistryKey key = Registry.LocalMachine)
 				{
-					RegistryKey key2 = key.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\7.1");
-					if (key2 != null)
+					RegistryKey vsKey = key.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\7.1");
+					if (vsKey != null)
 					{
-						str = key2.GetValue("InstallDir") as string;
-						key2.Close();
-						if ((str != null) && (str != string.Empty))
+						path = vsKey.GetValue("InstallDir") as string;
+						vsKey.Close();
+						if (path != null && path != string.Empty)
 						{
-							str = str.Trim();
+							path = path.Trim();
 							// The trailing separator is trimmed first so that Parent climbs from
 							// IDE.
-							str = str.TrimEnd(new char[] { Path.DirectorySeparatorChar });
-							if (Directory.Exists(str))
+							path = path.TrimEnd(new char[] { Path.DirectorySeparatorChar });
+							if (Directory.Exists(path))
 							{
-								DirectoryInfo info = new DirectoryInfo(str);
+								DirectoryInfo info = new DirectoryInfo(path);
 								if ((info.Parent != null) && (info.Parent.Parent != null))
 								{
-									str = info.Parent.Parent.FullName;
-									flag = false;
+									path = info.Parent.Parent.FullName;
+									useDefault = false;
 								}
 							}
 						}
@@ -433,13 +433,13 @@ namespace InstallTemplates
 			}
 			catch
 			{
-				flag = true;
+				useDefault = true;
 			}
-			if ((flag || (str == null)) || (str == string.Empty))
+			if (useDefault || path == null || path == string.Empty)
 			{
-				str = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\Microsoft Visual Studio .NET 2003";
+				path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\Microsoft Visual Studio .NET 2003";
 			}
-			return str;
+			return path;
 		}
 		#endregion
 
@@ -827,44 +827,44 @@ namespace InstallTemplates
 		/// </summary>
 		internal static string GetInstallDir(string vsProduct, string vsVersion, string defVSIDEPath)
 		{
-			string str = GetVSIDEPath(vsProduct,vsVersion,false);
-			if (str == null || str.Length == 0)
+			string installDir = GetVSIDEPath(vsProduct,vsVersion,false);
+			if (installDir == null || installDir.Length == 0)
 			{
-				str = GetVSIDEPath(vsProduct,vsVersion,true);
+				installDir = GetVSIDEPath(vsProduct,vsVersion,true);
 			}
-			if (str == null || str.Length == 0)
+			if (installDir == null || installDir.Length == 0)
 			{
-				str = defVSIDEPath;
+				installDir = defVSIDEPath;
 			}
-			if (str == null || str.Length == 0)
+			if (installDir == null || installDir.Length == 0)
 			{
-				str = defPathProgramFiles;
+				installDir = defPathProgramFiles;
 				if (vsVersion == "14.0")
 				{
-					str += @"\Microsoft Visual Studio 14.0\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 14.0\Common7\IDE";
 				}
 				else if (vsVersion == "12.0")
 				{
-					str += @"\Microsoft Visual Studio 12.0\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 12.0\Common7\IDE";
 				}
 				else if (vsVersion == "11.0")
 				{
-					str += @"\Microsoft Visual Studio 11.0\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 11.0\Common7\IDE";
 				}
 				else if (vsVersion == "10.0")
 				{
-					str += @"\Microsoft Visual Studio 10.0\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 10.0\Common7\IDE";
 				}
 				else if (vsVersion == "9.0")
 				{
-					str += @"\Microsoft Visual Studio 9.0\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 9.0\Common7\IDE";
 				}
 				else 
 				{
-					str += @"\Microsoft Visual Studio 8\Common7\IDE";
+					installDir += @"\Microsoft Visual Studio 8\Common7\IDE";
 				}
 			}
-			return str;
+			return installDir;
 		}
 
 		/// <summary>
@@ -878,10 +878,10 @@ namespace InstallTemplates
 			// Per-user settings sit under the version plus "_Config", such as "10.0_Config".
 			// Wow6432Node is tried when the plain key is missing. An empty value is returned as
 			// is, and the caller treats it like null.
-			string str = null;
+			string installDir = null;
 			try
 			{
-				RegistryKey key2 = null;
+				RegistryKey vsKey = null;
 				if (useCurrentUser)
 				{
 					vsVersion += "_Config";
@@ -890,29 +890,29 @@ namespace InstallTemplates
 				{
 					try
 					{
-						key2 = key.OpenSubKey(string.Format(@"SOFTWARE\Microsoft\{0}\{1}", vsProduct, vsVersion));
+						vsKey = key.OpenSubKey(string.Format(@"SOFTWARE\Microsoft\{0}\{1}", vsProduct, vsVersion));
 					}
 					catch
 					{
 					}
-					if (key2 == null)
+					if (vsKey == null)
 					{
 						try
 						{
-							key2 = key.OpenSubKey(string.Format(@"SOFTWARE\Wow6432Node\Microsoft\{0}\{1}", vsProduct, vsVersion));
+							vsKey = key.OpenSubKey(string.Format(@"SOFTWARE\Wow6432Node\Microsoft\{0}\{1}", vsProduct, vsVersion));
 						}
 						catch
 						{
 						}
 					}
-					if (key2 != null)
+					if (vsKey != null)
 					{
-						str = key2.GetValue("InstallDir") as string;
-						key2.Close();
-						if ((str != null) && (str.Length > 0))
+						installDir = vsKey.GetValue("InstallDir") as string;
+						vsKey.Close();
+						if (installDir != null && installDir.Length > 0)
 						{
-							str = str.Trim();
-							str = str.TrimEnd(new char[] { Path.DirectorySeparatorChar });
+							installDir = installDir.Trim();
+							installDir = installDir.TrimEnd(new char[] { Path.DirectorySeparatorChar });
 						}
 					}
 				}
@@ -920,15 +920,15 @@ namespace InstallTemplates
 			catch
 			{
 			}
-			return str;
+			return installDir;
 		}
 		#endregion
 
 		#region Utility
 		// Installs wizard files
-		private void Install(string res,string dir,string file,bool flag)
+		private void Install(string res,string dir,string file,bool createDir)
 		{		
-			// With flag true a missing folder is created; otherwise nothing is written. A failure
+			// With createDir true a missing folder is created; otherwise nothing is written. A failure
 			// to read the resource or to write the file is swallowed.
 			bool directoryExistsOrCreated = false;
 			// make sure directory exists
@@ -936,7 +936,7 @@ namespace InstallTemplates
 			{
 				directoryExistsOrCreated = true;
 			}
-			else if(flag == true)
+			else if(createDir == true)
 			{
 				Directory.CreateDirectory(dir);
 				directoryExistsOrCreated = true;
