@@ -37,29 +37,22 @@ namespace InstallTemplates
 			// so a failure in the 2003 step skips the later IDE and GAC steps. drRootDir
 			// is the startup path cut before the first "\Installer", so C:\X\Installer\Setup gives
 			// C:\X; without that text the whole path is kept.
-			try
-			{
-				//Install VS2003
-				drRootDir = GetRootDir();
-				// Must be set before the 2003 steps, because Install(string,...) reads its
-				// embedded resources through this field.
-				assembly = Assembly.GetExecutingAssembly();
-				// Never null: any registry problem falls back to the default Program Files folder.
-				vs2003Dir = vs2003GetPath();
-				Installcs2003Wiz(vs2003Dir);
-				Installvb2003Wiz(vs2003Dir);
+			//Install VS2003
+			drRootDir = GetRootDir();
+			// Must be set before the 2003 steps, because Install(string,...) reads its
+			// embedded resources through this field.
+			assembly = Assembly.GetExecutingAssembly();
+			// Never null: any registry problem falls back to the default Program Files folder.
+			vs2003Dir = vs2003GetPath();
+			Installcs2003Wiz(vs2003Dir);
+			Installvb2003Wiz(vs2003Dir);
 
-				InstallWiz_2005_2008_2010();
+			InstallWiz_2005_2008_2010();
 
-				RegisterAssemblyFolders();
-			
-				// Runs last and relies on drRootDir set above.
-				InstallGAC();
-			}
-			catch
-			{
-				throw;
-			}
+			RegisterAssemblyFolders();
+		
+			// Runs last and relies on drRootDir set above.
+			InstallGAC();
 		}
 
 		/// <summary>
