@@ -455,13 +455,13 @@ namespace InstallTemplates
 		/// matching the last "Tools" in any case. A path without "Tools", or with it at index 0, is
 		/// returned unchanged.
 		/// </summary>
-		private static string GetDefVSIDEPath(string key)
+		private static string GetDefVSIDEPath(string variable)
 		{
-			if (String.IsNullOrEmpty(key))
+			if (String.IsNullOrEmpty(variable))
 			{
 				return null;
 			}
-			string defPath = Environment.GetEnvironmentVariable(key);
+			string defPath = Environment.GetEnvironmentVariable(variable);
 			if (String.IsNullOrEmpty(defPath))
 			{
 				return null;
