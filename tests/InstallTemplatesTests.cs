@@ -14,7 +14,7 @@ namespace InstallTemplates.Tests
 	/// Runs the built program as a process, from a temporary copy of its output folder, with a
 	/// temporary registry and HOME, and the stand-ins of stubs/ in place of the IDEs and gacutil.
 	/// </summary>
-	public class JobTests : IDisposable
+	public class InstallTemplatesTests : IDisposable
 	{
 		private const string LocalMachine = "reg/LocalMachine";
 		private const string CurrentUser = "home/.mono/registry/CurrentUser";
@@ -36,7 +36,7 @@ namespace InstallTemplates.Tests
 		private readonly string dir = Path.Combine(Path.GetTempPath(), "InstallTemplatesTest-" + Guid.NewGuid().ToString("N"));
 		private readonly Dictionary<string, string> environment = new Dictionary<string, string>();
 
-		public JobTests()
+		public InstallTemplatesTests()
 		{
 			string app = Path.Combine(dir, "app");
 			Directory.CreateDirectory(app);
@@ -263,7 +263,7 @@ namespace InstallTemplates.Tests
 
 		private static string Metadata(string key)
 		{
-			return typeof(JobTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(attribute => attribute.Key == key).Value;
+			return typeof(InstallTemplatesTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(attribute => attribute.Key == key).Value;
 		}
 	}
 }
